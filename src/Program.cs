@@ -26,6 +26,7 @@ internal class Program
     private static void Main(string[] args)
     {
         // Configure Serilog
+        Log.Logger = new LoggerConfiguration().WriteTo.Console().CreateLogger();
         var builder = WebApplication.CreateBuilder(args);
         
         builder.Host.UseSerilog();

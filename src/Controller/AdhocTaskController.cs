@@ -135,10 +135,10 @@ public class AdhocTaskController : BaseController
         Guid? teamId = null)
     {
         var tasks = await Session.Query<AdhocTaskDetails>()
-            .Where(t => !assignedTo.HasValue || t.AssignedTo == assignedTo.Value)
-            .Where(t => !status.HasValue || t.Status == status.Value)
-            .Where(t => !priority.HasValue || t.Priority == priority.Value)
-            .Where(t => !teamId.HasValue || t.TeamId == teamId.Value)
+            .Where(t => !assignedTo.HasValue || t.AssignedTo == assignedTo)
+            .Where(t => !status.HasValue || t.Status == status)
+            .Where(t => !priority.HasValue || t.Priority == priority)
+            .Where(t => !teamId.HasValue || t.TeamId == teamId)
             .ToListAsync();
 
         // Enrich tasks with team names
@@ -252,8 +252,9 @@ public class AdhocTaskController : BaseController
     {
         try
         {
-            var command = new AddAdhocTaskCommentCommand(taskId, authorUserId, dto.Message);
-            var commentId = await Mediator.Send(command);
+            var commentId = Guid.NewGuid();
+            var command = new AddAdhocTaskCommentCommand(taskId, commentId, authorUserId, dto.Message);
+            await Mediator.Send(command);
 
             return Ok(new { CommentId = commentId, Message = "Comment added successfully" });
         }

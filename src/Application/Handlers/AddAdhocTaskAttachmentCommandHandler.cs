@@ -1,3 +1,4 @@
+using Marten;
 using MediatR;
 using Synergy.Task.Application.Commands;
 
@@ -8,8 +9,14 @@ namespace Synergy.Task.Application.Handlers;
 /// </summary>
 public class AddAdhocTaskAttachmentCommandHandler : IRequestHandler<AddAdhocTaskAttachmentCommand>
 {
-    public System.Threading.Tasks.Task Handle(AddAdhocTaskAttachmentCommand request, CancellationToken cancellationToken)
+    private readonly IDocumentSession _session;
+
+    public AddAdhocTaskAttachmentCommandHandler(IDocumentSession session) => _session = session;
+
+    public async System.Threading.Tasks.Task Handle(AddAdhocTaskAttachmentCommand request, CancellationToken cancellationToken)
     {
-        return System.Threading.Tasks.Task.CompletedTask;
+        var task = await _session.LoadAdhocTaskAsync(request.TaskId, cancellationToken);
+        task.AddAttachment(request.TaskId, request.AttachmentId);
+        await _session.AppendChangesAsync(task, cancellationToken);
     }
 }

@@ -1,3 +1,4 @@
+using Marten;
 using MediatR;
 using Synergy.Task.Application.Commands;
 
@@ -8,8 +9,14 @@ namespace Synergy.Task.Application.Handlers;
 /// </summary>
 public class AddAdhocTaskCommentCommandHandler : IRequestHandler<AddAdhocTaskCommentCommand>
 {
-    public System.Threading.Tasks.Task Handle(AddAdhocTaskCommentCommand request, CancellationToken cancellationToken)
+    private readonly IDocumentSession _session;
+
+    public AddAdhocTaskCommentCommandHandler(IDocumentSession session) => _session = session;
+
+    public async System.Threading.Tasks.Task Handle(AddAdhocTaskCommentCommand request, CancellationToken cancellationToken)
     {
-        return System.Threading.Tasks.Task.CompletedTask;
+        var task = await _session.LoadAdhocTaskAsync(request.TaskId, cancellationToken);
+        task.AddComment(request.CommentId, request.AuthorUserId, request.Message);
+        await _session.AppendChangesAsync(task, cancellationToken);
     }
 }

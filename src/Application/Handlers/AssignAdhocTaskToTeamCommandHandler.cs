@@ -1,3 +1,4 @@
+using Marten;
 using MediatR;
 using Synergy.Task.Application.Commands;
 
@@ -8,8 +9,14 @@ namespace Synergy.Task.Application.Handlers;
 /// </summary>
 public class AssignAdhocTaskToTeamCommandHandler : IRequestHandler<AssignAdhocTaskToTeamCommand>
 {
-    public System.Threading.Tasks.Task Handle(AssignAdhocTaskToTeamCommand request, CancellationToken cancellationToken)
+    private readonly IDocumentSession _session;
+
+    public AssignAdhocTaskToTeamCommandHandler(IDocumentSession session) => _session = session;
+
+    public async System.Threading.Tasks.Task Handle(AssignAdhocTaskToTeamCommand request, CancellationToken cancellationToken)
     {
-        return System.Threading.Tasks.Task.CompletedTask;
+        var task = await _session.LoadAdhocTaskAsync(request.TaskId, cancellationToken);
+        task.AssignToTeam(request.TaskId, task.TeamId, request.TeamId);
+        await _session.AppendChangesAsync(task, cancellationToken);
     }
 }

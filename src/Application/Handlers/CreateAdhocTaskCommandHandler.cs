@@ -1,5 +1,8 @@
+using MassTransit;
 using MediatR;
 using Synergy.Task.Application.Commands;
+using Synergy.Task.Domain.Aggregate;
+using Synergy.Task.Domain.Events;
 
 namespace Synergy.Task.Application.Handlers;
 
@@ -8,8 +11,15 @@ namespace Synergy.Task.Application.Handlers;
 /// </summary>
 public class CreateAdhocTaskCommandHandler : IRequestHandler<CreateAdhocTaskCommand>
 {
-    public System.Threading.Tasks.Task Handle(CreateAdhocTaskCommand request, CancellationToken cancellationToken)
+    private readonly ITopicProducer<AdhocTaskCreated> _producer;
+
+    public CreateAdhocTaskCommandHandler(ITopicProducer<AdhocTaskCreated> producer) => _producer = producer;
+
+    public async System.Threading.Tasks.Task Handle(CreateAdhocTaskCommand request, CancellationToken cancellationToken)
     {
-        return System.Threading.Tasks.Task.CompletedTask;
+        var task = new AdhocTaskAggregateRoot();
+        task.CreateTask(request.Title, request.Description, request.Priority, request.AssignedTo, request.CreatedBy,
+            request.ParentId, request.StartDate, request.DueDate, request.TeamId);
+        await _producer.Produce(task.Changes.OfType<AdhocTaskCreated>().Single(), cancellationToken);
     }
 }

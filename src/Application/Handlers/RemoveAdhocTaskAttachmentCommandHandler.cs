@@ -1,3 +1,4 @@
+using Marten;
 using MediatR;
 using Synergy.Task.Application.Commands;
 
@@ -8,8 +9,14 @@ namespace Synergy.Task.Application.Handlers;
 /// </summary>
 public class RemoveAdhocTaskAttachmentCommandHandler : IRequestHandler<RemoveAdhocTaskAttachmentCommand>
 {
-    public System.Threading.Tasks.Task Handle(RemoveAdhocTaskAttachmentCommand request, CancellationToken cancellationToken)
+    private readonly IDocumentSession _session;
+
+    public RemoveAdhocTaskAttachmentCommandHandler(IDocumentSession session) => _session = session;
+
+    public async System.Threading.Tasks.Task Handle(RemoveAdhocTaskAttachmentCommand request, CancellationToken cancellationToken)
     {
-        return System.Threading.Tasks.Task.CompletedTask;
+        var task = await _session.LoadAdhocTaskAsync(request.TaskId, cancellationToken);
+        task.RemoveAttachment(request.TaskId, request.AttachmentId);
+        await _session.AppendChangesAsync(task, cancellationToken);
     }
 }

@@ -1,3 +1,4 @@
+using Marten;
 using MediatR;
 using Synergy.Task.Application.Commands;
 
@@ -8,8 +9,14 @@ namespace Synergy.Task.Application.Handlers;
 /// </summary>
 public class UpdateAdhocTaskPriorityCommandHandler : IRequestHandler<UpdateAdhocTaskPriorityCommand>
 {
-    public System.Threading.Tasks.Task Handle(UpdateAdhocTaskPriorityCommand request, CancellationToken cancellationToken)
+    private readonly IDocumentSession _session;
+
+    public UpdateAdhocTaskPriorityCommandHandler(IDocumentSession session) => _session = session;
+
+    public async System.Threading.Tasks.Task Handle(UpdateAdhocTaskPriorityCommand request, CancellationToken cancellationToken)
     {
-        return System.Threading.Tasks.Task.CompletedTask;
+        var task = await _session.LoadAdhocTaskAsync(request.TaskId, cancellationToken);
+        task.UpdatePriority(request.TaskId, task.Priority, request.Priority);
+        await _session.AppendChangesAsync(task, cancellationToken);
     }
 }
