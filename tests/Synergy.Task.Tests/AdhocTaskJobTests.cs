@@ -108,7 +108,12 @@ public class AdhocTaskJobTests
         Assert.False(Has(inProgress, "completed_at"));
 
         await Client.PatchAsJsonAsync($"{Route}/{Id(task)}/status", new { new_status = 3 });
-        await _service.WaitForTaskAsync(task, t => t.GetProperty("status").GetInt32() == 3 && Has(t, "completed_at"));
+        var completed = await _service.WaitForTaskAsync(task, t => t.GetProperty("status").GetInt32() == 3 && Has(t, "completed_at"));
+
+        // The completion time is the event's, so a rebuild gives the same one.
+        await Client.PostAsync($"{Route}/rebuild-projection?clearFirst=true", null);
+        var rebuilt = await _service.WaitForTaskAsync(task, t => Has(t, "completed_at"));
+        Assert.Equal(completed.GetProperty("completed_at").GetString(), rebuilt.GetProperty("completed_at").GetString());
     }
 
     [Fact]

@@ -15,7 +15,7 @@ public class AdhocTaskStatusChangedConsumer : IConsumer<AdhocTaskStatusChanged>
     {
         await using var session = _store.LightweightSession(IsolationLevel.ReadCommitted);
         // OldStatus appears only in the log. When NewStatus is Completed, the projection stamps
-        // CompletedAt with its own clock.
+        // CompletedAt with the time this event is stored.
         session.Events.Append(context.Message.TaskId, context.Message);
         
         // If saving fails, the exception propagates and the log line is skipped.

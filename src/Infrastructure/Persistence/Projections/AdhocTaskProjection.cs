@@ -1,3 +1,4 @@
+using JasperFx.Events;
 using Marten.Events.Projections;
 using Synergy.Task.Domain.Events;
 using Synergy.Task.Domain.ReadModels;
@@ -76,14 +77,14 @@ public class AdhocTaskProjection : MultiStreamProjection<AdhocTaskDetails, Guid>
         projection.Udf5 = @event.Udf5;
     }
 
-    public void Apply(AdhocTaskStatusChanged @event, AdhocTaskDetails projection)
+    public void Apply(IEvent<AdhocTaskStatusChanged> @event, AdhocTaskDetails projection)
     {
-        projection.Status = @event.NewStatus;
-        if (@event.NewStatus == AdhocTaskStatus.Completed)
+        projection.Status = @event.Data.NewStatus;
+        if (@event.Data.NewStatus == AdhocTaskStatus.Completed)
         {
-            // Stamped with the time of projection, not the time of the event. A rebuild or replay
-            // therefore gives a different CompletedAt.
-            projection.CompletedAt = DateTime.UtcNow;
+            // Stamped with the time the event was stored, so a rebuild or replay gives the same
+            // CompletedAt.
+            projection.CompletedAt = @event.Timestamp.UtcDateTime;
         }
     }
 
