@@ -70,7 +70,7 @@ internal class Program
 
         })
         .AddAsyncDaemon(DaemonMode.HotCold)
-        .UseLightweightSessions(); ;
+        .UseLightweightSessions();
 
 
         // Add services to the container
