@@ -391,13 +391,13 @@ public class AdhocTaskController : BaseController
             Log.Information("Projection rebuild completed successfully");
 
             // Count the records after rebuild
-            var recordCount = await Session.Query<AdhocTaskDetails>()
+            var activeCount = await Session.Query<AdhocTaskDetails>()
                 .Where(t => !t.IsDeleted)
                 .CountAsync(cancellationToken);
 
             var totalCount = await Session.Query<AdhocTaskDetails>().CountAsync(cancellationToken);
 
-            Log.Information("AdhocTask projection rebuilt successfully. Total records: {Total}, Active: {Active}", totalCount, recordCount);
+            Log.Information("AdhocTask projection rebuilt successfully. Total records: {Total}, Active: {Active}", totalCount, activeCount);
 
             return Ok(new
             {
@@ -405,8 +405,8 @@ public class AdhocTaskController : BaseController
                 message = "AdhocTask projection rebuilt successfully",
                 clearedFirst = clearFirst,
                 totalRecords = totalCount,
-                activeRecords = recordCount,
-                deletedRecords = totalCount - recordCount
+                activeRecords = activeCount,
+                deletedRecords = totalCount - activeCount
             });
         }
         catch (Exception ex)
